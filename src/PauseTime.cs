@@ -1,0 +1,64 @@
+using UnityEngine;
+
+/// <summary>
+/// Holding Space freezes all rigidbodies; the timer drains while frozen and refills at 1/difficulty
+/// per second otherwise.
+/// </summary>
+public class PauseTime : MonoBehaviour
+{
+    [SerializeField] private float pauseTimer = 5f;
+    public float difficulty;
+    private float timer;
+    public bool toggle;
+    // Start is called before the first frame update
+    void Start()
+    {
+        timer = pauseTimer;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+        if (toggle)
+        {
+            timer -= Time.deltaTime;
+        }
+        else
+        {
+            // A difficulty of zero makes this divide by zero.
+            timer += Time.deltaTime/difficulty;
+        }
+
+        if (timer < 0)
+        {
+            // Once the timer runs out physics is forced back on every frame until Space is
+            // released.
+            StopMovement(false);
+        }
+
+        if (Input.GetKeyDown(KeyCode.Space))
+        {
+            // Called with the old toggle value, then flipped, so press pauses and release resumes.
+            StopMovement(toggle);
+            toggle = !toggle;
+        }
+        if (Input.GetKeyUp(KeyCode.Space))
+        {
+            StopMovement(toggle);
+            toggle = !toggle;
+        }
+
+
+    }
+
+    public void StopMovement(bool pause)
+    {
+        Rigidbody[] allRigidIncludingDisabled = FindObjectsOfType<Rigidbody>();
+
+        foreach (Rigidbody rb in allRigidIncludingDisabled)
+        {
+            rb.isKinematic = pause;
+        }
+    }
+}
