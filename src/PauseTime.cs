@@ -39,13 +39,13 @@ public class PauseTime : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.Space))
         {
-            // Called with the old toggle value, then flipped, so press pauses and release resumes.
-            StopMovement(toggle);
+            // Called with the new toggle value, so press pauses and release resumes.
+            StopMovement(!toggle);
             toggle = !toggle;
         }
         if (Input.GetKeyUp(KeyCode.Space))
         {
-            StopMovement(toggle);
+            StopMovement(!toggle);
             toggle = !toggle;
         }
 

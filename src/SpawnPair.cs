@@ -75,30 +75,6 @@ public class SpawnPair : MonoBehaviour
     public void NextLevel(int level, bool reset)
     {
         
-        //loads next level
-        if (level >= spawnAbles.Count && reset == false)
-        {
-            // First call past the last puzzle shows the final score; a second call reloads the
-            // game scene.
-            if (complete)
-            {
-                SceneManager.LoadScene("Default");
-            }
-            else
-            {
-                avgDistance += currAvg;
-                failures += currFailures;
-                timeSlider.transform.gameObject.SetActive(false);
-                complete = true;
-                nextLevel.text = "Reset Game";
-                ScoreText.text = "You finished the puzzles! " +
-                    "\nYour average distance was: " + avgDistance.ToString() +
-                    "\nYou failed to accurately place: " + failures.ToString() + " sections." +
-                    "\nAnd you failed to complete the puzzle in time: " + timeRunOuts.ToString() + " times.";
-            }
-            return;
-        }
-
         //if reset start level from beginning
         if (reset)
         {
@@ -129,12 +105,33 @@ public class SpawnPair : MonoBehaviour
             avgDistance = (avgDistance + currAvg) / 2;
             failures += currFailures;
         }
+        //loads next level
+        if (level >= spawnAbles.Count && reset == false)
+        {
+            // First call past the last puzzle shows the final score; a second call reloads the
+            // game scene.
+            if (complete)
+            {
+                SceneManager.LoadScene("Default");
+            }
+            else
+            {
+                timeSlider.transform.gameObject.SetActive(false);
+                complete = true;
+                nextLevel.text = "Reset Game";
+                ScoreText.text = "You finished the puzzles! " +
+                    "\nYour average distance was: " + avgDistance.ToString() +
+                    "\nYou failed to accurately place: " + failures.ToString() + " sections." +
+                    "\nAnd you failed to complete the puzzle in time: " + timeRunOuts.ToString() + " times.";
+            }
+            return;
+        }
 
 
         
         ScoreText.text = "Average Distance: " + avgDistance.ToString() + "\nFailures: " + failures.ToString();
 
-        Destroy(currentPuzzle);
+        DestroyImmediate(currentPuzzle);
         currentPuzzle = Instantiate(spawnAbles[level]);
         timer = currentPuzzle.GetComponent<PrefabTimer>().levelTime;
         timeSlider.maxValue = timer;
@@ -144,8 +141,6 @@ public class SpawnPair : MonoBehaviour
         checkDistances.Clear();
         checkDistances = new List<CheckDistance>();
 
-        // Destroy is deferred to frame end, so this search also returns pieces of the puzzle just
-        // destroyed.
         CheckDistance[] checkDistancesList = FindObjectsOfType<CheckDistance>();
         for (int i = 0; i < checkDistancesList.Length; i++)
         {
