@@ -140,7 +140,10 @@ public static class Game
         if (pressed != null)
         {
             Send(On(pressed), release ? "OnMouseUp" : down ? "OnMouseDown" : "OnMouseDrag", Any);
-            pressed = release ? null : pressed;
+            if (release)
+            {
+                pressed = null;
+            }
         }
         down = release = false;
         if (click != null)

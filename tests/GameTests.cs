@@ -42,13 +42,20 @@ public class GameTests
         return UnityEngine.Object.FindObjectsOfType<Rigidbody>().Select(body => body.isKinematic).Distinct().ToArray();
     }
 
-    [Fact]
-    public void MenuButtonsLoadTheScenesAndQuit()
+    [Theory]
+    [InlineData("Menu", "StartGame", "Default")]
+    [InlineData("Menu", "StartTutorial", "Tutorial")]
+    [InlineData("Default", "goToMenu", "Menu")]
+    [InlineData("Tutorial", "goToMenu", "Menu")]
+    public void ButtonsLoadTheirScenes(string scene, string button, string loaded)
     {
-        Play("Menu", "click StartGame");
-        Assert.Equal("Default", Game.scene);
-        Play("Menu", "click StartTutorial");
-        Assert.Equal("Tutorial", Game.scene);
+        Play(scene, "click " + button);
+        Assert.Equal(loaded, Game.scene);
+    }
+
+    [Fact]
+    public void QuitButtonEndsTheGame()
+    {
         Assert.False(Play("Menu", "click QuitGame"));
     }
 
@@ -192,15 +199,6 @@ public class GameTests
         Assert.EndsWith("1 times on This Puzzle", Text("TimeText"));
         Near(new Vector3(-2, 0.3f, 0), Find("Piece1A").transform.position);
         Assert.True(Find("TimeSlider").GetComponent<Slider>().value > 29);
-    }
-
-    [Fact]
-    public void GoToMenuLoadsTheMenu()
-    {
-        Play("Default", "click goToMenu");
-        Assert.Equal("Menu", Game.scene);
-        Play("Tutorial", "click goToMenu");
-        Assert.Equal("Menu", Game.scene);
     }
 
     [Fact]
