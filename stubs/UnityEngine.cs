@@ -28,7 +28,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object
         {
             var copies = new Dictionary<object, object>();
-            Copy(original as GameObject ?? ((Component)(object)original).gameObject, null, copies);
+            Copy((GameObject)(object)original, null, copies);
             foreach (Component copy in copies.Values.OfType<Component>())
             {
                 for (Type type = copy.GetType(); type != typeof(Component); type = type.BaseType)
