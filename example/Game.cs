@@ -128,13 +128,11 @@ public static class Game
         if (fall != null)
         {
             GameObject piece = SceneManager.objects.First(g => g.name == fall);
-            foreach (LostObjects lost in Object.FindObjectsOfType<LostObjects>())
-            {
-                piece.transform.position = lost.transform.position;
-                piece.GetComponent<Rigidbody>().velocity = new Vector3(0, -10, 0);
-                piece.GetComponent<Rigidbody>().angularVelocity = new Vector3(1, 2, 3);
-                Send(On(lost.gameObject), "OnTriggerEnter", Any, piece.GetComponent<Collider>());
-            }
+            LostObjects lost = Object.FindObjectOfType<LostObjects>();
+            piece.transform.position = lost.transform.position;
+            piece.GetComponent<Rigidbody>().velocity = new Vector3(0, -10, 0);
+            piece.GetComponent<Rigidbody>().angularVelocity = new Vector3(1, 2, 3);
+            Send(On(lost.gameObject), "OnTriggerEnter", Any, piece.GetComponent<Collider>());
             fall = null;
         }
         if (pressed != null)
