@@ -27,6 +27,7 @@ public class DragPhysicsObject : MonoBehaviour
     private float maxY;
     private float maxZ;
     private float mouseDelta;
+    private bool dragged;
 
     private CameraControls camControls;
 
@@ -58,12 +59,13 @@ public class DragPhysicsObject : MonoBehaviour
         // Recorded before OnMouseDrag runs, so in the drag handlers lastMousePos is this frame's
         // mouse position unless rotation overwrote it.
         lastMousePos = Input.mousePosition;
-        if (Input.GetKeyUp(rotateKey) || Input.GetKeyUp(pushKey))
+        if ((Input.GetKeyUp(rotateKey) || Input.GetKeyUp(pushKey)) && dragged)
         {
-            // Letting go of rotate or push hands the piece back to physics even while the button
-            // is still held.
+            // Letting go of rotate or push hands the dragged piece back to physics even while the
+            // button is still held.
             OnMouseUp();
         }
+        dragged = false;
     }
     private Vector3 getMousePos()
     {
@@ -80,6 +82,7 @@ public class DragPhysicsObject : MonoBehaviour
 
     private void OnMouseDrag()
     {
+        dragged = true;
 
         if (Input.GetKey(rotateKey) || Input.GetKey(KeyCode.Mouse1))
         {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Holding Space freezes all rigidbodies; the timer drains while frozen and refills at 1/difficulty
-/// per second otherwise.
+/// per second, up to pauseTimer, otherwise.
 /// </summary>
 public class PauseTime : MonoBehaviour
 {
@@ -27,7 +27,7 @@ public class PauseTime : MonoBehaviour
         else
         {
             // A difficulty of zero makes this divide by zero.
-            timer += Time.deltaTime/difficulty;
+            timer = Mathf.Min(timer + Time.deltaTime/difficulty, pauseTimer);
         }
 
         if (timer < 0)

@@ -46,13 +46,13 @@ public class SpawnPair : MonoBehaviour
     // Update is called once per frame
     private void Update()
     {
-        if (timer < 0)
+        if (timer < 0 && !complete)
         {
             currTimeRunOuts += 1;
             timeRunOuts += 1;
             timeText.text = "You Ran Out Of Time! Speed Up! You've run out of time: " + currTimeRunOuts.ToString() + " times on This Puzzle";
             // Running out of time reloads the same puzzle without advancing or scoring it.
-            NextLevel(difficulty, false);
+            NextLevel(difficulty, true);
         }
         timer -= Time.deltaTime;
         timeSlider.value = timer;
@@ -64,7 +64,7 @@ public class SpawnPair : MonoBehaviour
         {
             nextLevelButton();
         }
-        if (Input.GetKeyDown(KeyCode.R))
+        if (Input.GetKeyDown(KeyCode.R) && !complete)
         {
             // R restarts the current puzzle and drops its failures.
             currFailures = 0;
@@ -152,6 +152,7 @@ public class SpawnPair : MonoBehaviour
         // Reaching index 3 immediately jumps to index 5.
         if (level == 3)
         {
+            difficulty = 5;
             NextLevel(5,false);
         }
 

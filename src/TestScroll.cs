@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Moves this object along the camera line by one unit per scroll notch, away on scroll down.
+/// Moves this object along the camera line by one unit per scroll notch, away on scroll up.
 /// </summary>
 public class TestScroll : MonoBehaviour
 {

@@ -25,6 +25,7 @@ public class TutorialClickDrag : MonoBehaviour
     private Camera cam;
     private float maxZ;
     private float mouseDelta;
+    private bool dragged;
     private CameraControls camControls;
     Vector3 lastMousePos;
     Vector3 positionLastPost;
@@ -55,11 +56,12 @@ public class TutorialClickDrag : MonoBehaviour
         // Recorded before OnMouseDrag runs, so in the drag handlers lastMousePos is this frame's
         // mouse position unless rotation overwrote it.
         lastMousePos = Input.mousePosition;
-        if (Input.GetKeyUp(rotateKey) || Input.GetKeyUp(pushKey))
+        if ((Input.GetKeyUp(rotateKey) || Input.GetKeyUp(pushKey)) && dragged)
         {
-            // Releasing rotate or push hands the piece back to physics.
+            // Releasing rotate or push hands the dragged piece back to physics.
             OnMouseUp();
         }
+        dragged = false;
     }
     private Vector3 getMousePos()
     {
@@ -75,6 +77,7 @@ public class TutorialClickDrag : MonoBehaviour
 
     private void OnMouseDrag()
     {
+        dragged = true;
 
         // Rotation is only available in stage 2 and the combined stage 5.
         if ((Input.GetKey(rotateKey) || Input.GetKey(KeyCode.Mouse1)) && (stage == 2 || stage == 5))
@@ -102,7 +105,7 @@ public class TutorialClickDrag : MonoBehaviour
             // Rebuilds the offset so plain dragging resumes without a jump.
             mousePos = Input.mousePosition - getMousePos();
         }
-        else if (Input.GetKey(pushKey) || (mouseDelta != 0 && (stage == 3 || stage == 4 || stage == 5)))
+        else if ((Input.GetKey(pushKey) || mouseDelta != 0) && (stage == 3 || stage == 4 || stage == 5))
         {
             float move = -(Input.mousePosition.y - lastMousePos.y) * (Time.deltaTime * speed);
             if (mouseDelta != 0)

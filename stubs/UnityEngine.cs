@@ -310,6 +310,11 @@ namespace UnityEngine
         {
             return Math.Clamp(value, min, max);
         }
+
+        public static float Min(float a, float b)
+        {
+            return Math.Min(a, b);
+        }
     }
 
     public static class Time

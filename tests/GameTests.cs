@@ -101,6 +101,9 @@ public class GameTests
         Near(new Vector3(-2, 0.3f, 0), piece.position);
         Game.Play("");
         Assert.False(piece.GetComponent<Rigidbody>().isKinematic);
+        new[] { "Space", "Space LeftShift", "Space" }.All(Game.Play);
+        Assert.False(piece.GetComponent<Rigidbody>().isKinematic);
+        Assert.True(Find("Piece1B").GetComponent<Rigidbody>().isKinematic);
     }
 
     [Fact]
@@ -179,6 +182,8 @@ public class GameTests
         Assert.Contains("place: 2 sections", Text("ScoreText"));
         Assert.False(Find("TimeSlider").activeSelf);
         Assert.Equal("Reset Game", Text("NextLevelText"));
+        new[] { "R", "x1010" }.All(Game.Play);
+        Assert.Contains("was: 0.487", Text("ScoreText"));
         Game.Play("click nextLevelButton");
         Assert.True(Find("TimeSlider").activeSelf);
     }
@@ -199,6 +204,7 @@ public class GameTests
         Assert.EndsWith("1 times on This Puzzle", Text("TimeText"));
         Near(new Vector3(-2, 0.3f, 0), Find("Piece1A").transform.position);
         Assert.True(Find("TimeSlider").GetComponent<Slider>().value > 29);
+        Assert.Equal("Average Distance: 0\nFailures: 0", Text("ScoreText"));
     }
 
     [Fact]
