@@ -54,9 +54,9 @@ public class PauseTime : MonoBehaviour
 
     public void StopMovement(bool pause)
     {
-        Rigidbody[] allRigidIncludingDisabled = FindObjectsOfType<Rigidbody>();
+        Rigidbody[] allRigidbodies = FindObjectsOfType<Rigidbody>();
 
-        foreach (Rigidbody rb in allRigidIncludingDisabled)
+        foreach (Rigidbody rb in allRigidbodies)
         {
             rb.isKinematic = pause;
         }
